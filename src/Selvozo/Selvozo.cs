@@ -1,0 +1,268 @@
+using System;
+using System.ComponentModel;
+using System.Windows.Forms;
+
+namespace Selvozo
+{
+  public partial class TTerminator : System.ComponentModel.Component, Lifecycle.IModelLifecycle, IBlock, IModelItem, Passes.IPassBlock
+  {
+    /// <summary>
+    /// Designer-style pair of constructors; the container overload chains to the parameterless one
+    /// and does not add the component to the container.
+    /// </summary>
+    public TTerminator()
+      : base()
+    { }
+    public TTerminator(System.ComponentModel.IContainer container)
+      : this()
+    { }
+    internal TModel ModelRef;
+    internal string Name;
+    internal long EntryCount;
+    internal long ExitCount;
+    internal long TerminatedCount;
+    /// <summary>
+    /// Recording starts off and the block starts paused, so a new terminator neither records nor
+    /// runs until it is started.
+    /// </summary>
+    internal bool IsRecording = false;
+    internal bool IsBlocked = false;
+    internal bool IsPaused = true;
+    /// <summary>
+    /// The three transaction fields start as fresh instances rather than null, so code reading them
+    /// before the first entry never meets a null reference.
+    /// </summary>
+    internal Transaction CurrentTransaction = new Transaction();
+    internal Transaction PendingTransaction = new Transaction();
+    internal Transaction LastTransaction = new Transaction();
+    internal int RoutingIndex;
+    internal int Slot;
+    internal object UserData;
+    private System.ComponentModel.IContainer components;
+    public event EventHandler OnRouting;
+    public event EventHandler OnExit;
+    public event EventHandler OnEnter;
+    /// <summary>
+    /// Hidden from the property grid because the model reference is set through the lifecycle
+    /// interface, not by the designer.
+    /// </summary>
+    [Browsable(false)]
+    public TModel Model
+    { get
+      { return default(TModel);
+      }
+    }
+    void Lifecycle.IModelLifecycle.SetModel(TModel model)
+    {
+    }
+    public string Caption
+    {
+      get
+      {
+        // The caption getter always yields an empty string, whatever was assigned.
+        return "";
+      }
+      set
+      {
+      }
+    }
+    /// <summary>
+    /// The string converter lets the designer edit the tag as text even though its type is object.
+    /// </summary>
+    [Bindable(true)]
+    [Localizable(false)]
+    [TypeConverterAttribute(typeof(StringConverter))]
+    public object Tag
+    { get
+      { return default(object);
+      }
+      set
+      {
+      }
+    }
+    /// <summary>
+    /// TerminationFactor is the only auto-property here, so it is the one setting on this class
+    /// that keeps its assigned value.
+    /// </summary>
+    public int TerminationFactor { get; set; }
+    /// <summary>
+    /// Count, Entries and Exits always return 0 in this class, whatever the counter fields hold.
+    /// </summary>
+    public long Count()
+    {
+      return 0;
+    }
+    void Lifecycle.IModelLifecycle.InitializeModelItem()
+    { }
+    void Passes.IPassBlock.DoPass()
+    {
+    }
+    /// <summary>
+    /// Send, isReadyToGet and isReadyToSend always return true, so callers never see this block
+    /// refuse or hold a transaction.
+    /// </summary>
+    public bool Send(IBlock block)
+    {
+      return true;
+    }
+    public bool isReadyToGet(Transaction transaction)
+    {
+      return true;
+    }
+    public bool isReadyToSend()
+    {
+      return true;
+    }
+    void Passes.IPassBlock.EnterToBlock(Transaction transaction)
+    {
+    }
+    private void InitializeComponent()
+    {
+    }
+    internal void ResetCounters() { }
+    internal void Accept(Transaction transaction) { }
+    internal void Release(Transaction transaction) { }
+    internal void Start() { }
+    internal void Stop() { }
+    void Lifecycle.IModelLifecycle.DisposeModelItem()
+    { }
+    internal void Rebuild() { }
+    public void ClearStatistics()
+    {
+    }
+    public long Entries()
+    {
+      return 0;
+    }
+
+    public long Exits()
+    {
+      return 0;
+    }
+
+    public string Report()
+    {
+      return "";
+    }
+    /// <summary>
+    /// This override does not call the base Dispose.
+    /// </summary>
+    protected override void Dispose(bool disposing)
+    { }
+    private void UpdateState()
+    { }
+  }
+  public partial class TUnbatcher : System.ComponentModel.Component, Lifecycle.IModelLifecycle, IBlock, IModelItem, Passes.IPassBlock
+  {
+    public TUnbatcher()
+      : base()
+    { }
+    public TUnbatcher(System.ComponentModel.IContainer container)
+      : this()
+    { }
+    internal TModel ModelRef;
+    internal string Name;
+    internal long EntryCount;
+    internal long ExitCount;
+    internal long LastRouteTick;
+    internal bool IsRecording = false;
+    internal bool IsBlocked = false;
+    /// <summary>
+    /// Like the terminator, a new unbatcher starts paused and not recording.
+    /// </summary>
+    internal bool IsPaused = true;
+    internal Transaction CurrentTransaction = new Transaction();
+    internal Transaction PendingTransaction = new Transaction();
+    internal Transaction LastTransaction = new Transaction();
+    internal object UserData;
+    private System.ComponentModel.IContainer components;
+    public event EventHandler OnRouting;
+    public event EventHandler OnExit;
+    public event EventHandler OnEnter;
+    [Browsable(false)]
+    public TModel Model
+    {
+      get { return default(TModel); }
+    }
+    void Lifecycle.IModelLifecycle.SetModel(TModel model)
+    {
+    }
+    public string Caption
+    {
+      get
+      {
+        return "";
+      }
+      set
+      {
+      }
+    }
+    [Bindable(true)]
+    [TypeConverterAttribute(typeof(StringConverter))]
+    [Localizable(false)]
+    public object Tag
+    {
+      get { return default(object); }
+      set
+      {
+      }
+    }
+    public long Count()
+    {
+      return 0;
+    }
+    void Lifecycle.IModelLifecycle.InitializeModelItem()
+    { }
+    void Passes.IPassBlock.DoPass()
+    { }
+
+    public bool Send(IBlock block)
+    {
+      return true;
+    }
+    public bool isReadyToGet(Transaction transaction)
+    {
+      return true;
+    }
+    public bool isReadyToSend()
+    {
+      return true;
+    }
+    void Passes.IPassBlock.EnterToBlock(Transaction transaction)
+    {
+    }
+    internal void Open() { }
+    internal void Deliver(Transaction transaction) { }
+    internal void Accept(Transaction transaction) { }
+    internal void Flush() { }
+    internal void Pause() { }
+    void Lifecycle.IModelLifecycle.DisposeModelItem()
+    { }
+    internal void Resume() { }
+    public void ClearStatistics()
+    {
+    }
+    public long Entries()
+    {
+      return 0;
+    }
+    public long Exits()
+    {
+      return 0;
+    }
+    public string Report()
+    {
+      return "";
+    }
+    /// <summary>
+    /// Unlike the terminator, this override passes disposal on to the base component.
+    /// </summary>
+    protected override void Dispose(bool disposing)
+    {
+      base.Dispose(disposing);
+    }
+    private void UpdateState()
+    {
+    }
+  }
+}

@@ -1,0 +1,282 @@
+using System;
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
+using System.Text;
+using Lifecycle;
+using Passes;
+using Selvozo;
+namespace Selvozo
+{
+	/// <summary>
+	/// TSplitter takes entries and reports its entry and exit counts. Exits() returns emittedCount,
+	/// not exitCount.
+	/// </summary>
+	public class TSplitter : Component, IPassBlock, IBlock, IModelItem, IModelLifecycle
+	{
+		[Serializable]
+		public delegate void EventHandler(Transaction transaction);
+
+		internal TModel model;
+
+		internal string label;
+
+		internal long entryCount;
+
+		internal long exitCount;
+
+		internal long emittedCount;
+
+		internal bool routed;
+
+		internal bool splitting;
+
+		internal bool hasSplit;
+
+		internal Transaction inputTransaction;
+
+		internal Transaction firstCopy;
+
+		internal Transaction secondCopy;
+
+		internal int splitRatio;
+
+		internal object tagStore;
+
+		private EventHandler routingHandler;
+
+		private EventHandler exitHandler;
+
+		private EventHandler enterHandler;
+
+		private IContainer components;
+
+		public TSplitter()
+		{
+			InitializeComponent();
+			InitializeDefaults();
+		}
+
+		public TSplitter(IContainer container) : this()
+		{
+			container.Add(this);
+		}
+
+		private void InitializeDefaults()
+		{
+		}
+
+		public event EventHandler OnRouting
+		{
+			[MethodImpl(MethodImplOptions.Synchronized)]
+			add
+			{
+				routingHandler = (EventHandler)Delegate.Combine(routingHandler, value);
+			}
+			[MethodImpl(MethodImplOptions.Synchronized)]
+			remove
+			{
+				routingHandler = (EventHandler)Delegate.Remove(routingHandler, value);
+			}
+		}
+
+		public event EventHandler OnExit
+		{
+			[MethodImpl(MethodImplOptions.Synchronized)]
+			add
+			{
+				exitHandler = (EventHandler)Delegate.Combine(exitHandler, value);
+			}
+			[MethodImpl(MethodImplOptions.Synchronized)]
+			remove
+			{
+				exitHandler = (EventHandler)Delegate.Remove(exitHandler, value);
+			}
+		}
+
+		public event EventHandler OnEnter
+		{
+			[MethodImpl(MethodImplOptions.Synchronized)]
+			add
+			{
+				enterHandler = (EventHandler)Delegate.Combine(enterHandler, value);
+			}
+			[MethodImpl(MethodImplOptions.Synchronized)]
+			remove
+			{
+				enterHandler = (EventHandler)Delegate.Remove(enterHandler, value);
+			}
+		}
+
+		void IModelLifecycle.SetModel(TModel model)
+		{
+			this.model = model;
+		}
+
+		public string Caption
+		{
+			get
+			{
+				return Convert.ToString(tagStore);
+			}
+			set
+			{
+				tagStore = value;
+			}
+		}
+
+		[TypeConverter(typeof(StringConverter)), Bindable(true), Localizable(false)]
+		public object Tag
+		{
+			get
+			{
+				return tagStore;
+			}
+			set
+			{
+				tagStore = value;
+			}
+		}
+
+		/// <summary>
+		/// SplitFactor stores the split ratio as given; nothing in this class checks its range.
+		/// </summary>
+		public int SplitFactor
+		{
+			get
+			{
+				return splitRatio;
+			}
+			set
+			{
+				splitRatio = value;
+			}
+		}
+
+		/// <summary>
+		/// Always returns 0; the splitter keeps no transaction count.
+		/// </summary>
+		public long Count()
+		{
+			return 0L;
+		}
+
+		void IModelLifecycle.InitializeModelItem()
+		{
+			// Initialization copies exitCount into entryCount instead of setting it to zero, so
+			// entries from an earlier run can carry into the next.
+			entryCount = exitCount;
+		}
+
+		void IPassBlock.DoPass()
+		{
+		}
+
+		[Browsable(false)]
+		public TModel Model
+		{
+			get
+			{
+				return model;
+			}
+		}
+
+		public bool Send(IBlock block)
+		{
+			return true;
+		}
+
+		public bool isReadyToGet(Transaction transaction)
+		{
+			return true;
+		}
+
+		public bool isReadyToSend()
+		{
+			return true;
+		}
+
+		void IPassBlock.EnterToBlock(Transaction transaction)
+		{
+		}
+
+		internal void ProcessInput()
+		{
+		}
+
+		internal void CreateCopy(Transaction transaction)
+		{
+		}
+
+		internal void RouteCopy(Transaction transaction)
+		{
+		}
+
+		internal void EmitCopies()
+		{
+		}
+
+		internal void ResetCopies()
+		{
+		}
+
+		void IModelLifecycle.DisposeModelItem()
+		{
+		}
+
+		/// <summary>
+		/// Puts the flags and the emitted count back to their starting state. The emitted count is
+		/// what Exits() reports.
+		/// </summary>
+		internal void CompleteSplit()
+		{
+			label = "Splitter";
+			emittedCount = 0L;
+			routed = false;
+			splitting = false;
+			hasSplit = false;
+		}
+
+		public void ClearStatistics()
+		{
+		}
+
+		public long Entries()
+		{
+			return entryCount;
+		}
+
+		public long Exits()
+		{
+			return emittedCount;
+		}
+
+		public string Report()
+		{
+			StringBuilder stringBuilder = new StringBuilder();
+			stringBuilder.AppendLine(new string('-', 100));
+			// Centres the caption the same way as the other blocks' reports: 50 minus half its
+			// length, plus 1.
+			stringBuilder.AppendLine(new string(' ', Convert.ToInt32(50.0 - Math.Floor(Caption.Length / 2.0)) + 1) + Caption);
+			stringBuilder.AppendLine(new string('-', 100));
+			stringBuilder.AppendLine("Entradas totales                     : " + Entries());
+			stringBuilder.AppendLine("Salidas totales                      : " + Exits());
+			stringBuilder.AppendLine();
+			stringBuilder.AppendLine();
+			return stringBuilder.ToString();
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && components != null)
+			{
+				components.Dispose();
+			}
+			base.Dispose(disposing);
+		}
+
+		private void InitializeComponent()
+		{
+			components = new Container();
+		}
+	}
+}
