@@ -7,8 +7,8 @@ using System.Windows.Forms;
 namespace Scheduling
 {
     /// <summary>
-    /// Holds timing records in 32-entry arrays; the slots array is replaced with a new one on every
-    /// Start, dropping any records scheduled before it.
+    /// Keeps timing records in due-time order between the head and tail records; every Start
+    /// empties the chain and replaces the slots array, dropping any records scheduled before it.
     /// </summary>
     internal class Scheduler
     {
@@ -33,6 +33,8 @@ namespace Scheduling
         internal void Start()
         {
             slots = new Timing.TimingRecord[32];
+            head.Next = tail;
+            tail.Previous = head;
         }
         internal void SetRate(double value)
         {
@@ -48,16 +50,53 @@ namespace Scheduling
         /// </summary>
         internal void Schedule(double time, Activation.IActivatable target, Transaction transaction)
         {
+            Timing.TimingRecord record = recordFactory.Create();
+            record.DueTime = time;
+            record.Target = target;
+            record.Transaction = transaction;
+            transaction.owner = record;
+            // A record goes behind every record due at the same time or earlier.
+            Timing.TimingRecord before = tail.Previous;
+            while (before != head && before.CompareWith(time) > 0)
+            {
+                before = before.Previous;
+            }
+            record.Previous = before;
+            record.Next = before.Next;
+            before.Next.Previous = record;
+            before.Next = record;
         }
         /// <summary>
-        /// Returns true with all three outputs set to null or zero, so a caller cannot tell an
-        /// empty schedule from a pending one by the return value.
+        /// Unlinks a pending record; a record already fired or cancelled is left as it is.
+        /// </summary>
+        internal static void Cancel(Timing.TimingRecord record)
+        {
+            if (record != null && record.Previous != null)
+            {
+                record.Previous.Next = record.Next;
+                record.Next.Previous = record.Previous;
+                record.Previous = null;
+                record.Next = null;
+            }
+        }
+        /// <summary>
+        /// Takes the earliest record off the chain; returns false, with all three outputs set to
+        /// null or zero, when nothing is left.
         /// </summary>
         internal bool TryNext(out Activation.IActivatable target, out Transaction transaction, out double time)
         {
+            Timing.TimingRecord first = head.Next;
             target = null;
             transaction = null;
             time = 0;
+            if (first == tail)
+            {
+                return false;
+            }
+            Cancel(first);
+            target = first.Target;
+            transaction = first.Transaction;
+            time = first.DueTime;
             return true;
         }
         internal void Advance()

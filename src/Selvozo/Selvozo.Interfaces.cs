@@ -3,6 +3,11 @@ using System;
 namespace Selvozo
 {
   /// <summary>
+  /// Answers whether a transaction meets a criterion (storage selection, server routing).
+  /// </summary>
+  public delegate bool SelectionHandler(Transaction transaction);
+
+  /// <summary>
   /// The explicit values pin each member to a fixed integer, so reordering members cannot change
   /// stored settings.
   /// </summary>

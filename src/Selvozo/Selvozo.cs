@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Text;
 using System.Windows.Forms;
 
 namespace Selvozo
@@ -8,14 +9,14 @@ namespace Selvozo
   {
     /// <summary>
     /// Designer-style pair of constructors; the container overload chains to the parameterless one
-    /// and does not add the component to the container.
+    /// and adds the component to the container.
     /// </summary>
     public TTerminator()
       : base()
     { }
     public TTerminator(System.ComponentModel.IContainer container)
       : this()
-    { }
+    { container.Add(this); }
     internal TModel ModelRef;
     internal string Name;
     internal long EntryCount;
@@ -49,21 +50,22 @@ namespace Selvozo
     [Browsable(false)]
     public TModel Model
     { get
-      { return default(TModel);
+      { return ModelRef;
       }
     }
     void Lifecycle.IModelLifecycle.SetModel(TModel model)
     {
+      ModelRef = model;
     }
     public string Caption
     {
       get
       {
-        // The caption getter always yields an empty string, whatever was assigned.
-        return "";
+        return Name ?? "";
       }
       set
       {
+        Name = value;
       }
     }
     /// <summary>
@@ -74,23 +76,20 @@ namespace Selvozo
     [TypeConverterAttribute(typeof(StringConverter))]
     public object Tag
     { get
-      { return default(object);
+      { return UserData;
       }
       set
       {
+        UserData = value;
       }
     }
     /// <summary>
-    /// TerminationFactor is the only auto-property here, so it is the one setting on this class
-    /// that keeps its assigned value.
+    /// What each terminated transaction adds to Count().
     /// </summary>
     public int TerminationFactor { get; set; }
-    /// <summary>
-    /// Count, Entries and Exits always return 0 in this class, whatever the counter fields hold.
-    /// </summary>
     public long Count()
     {
-      return 0;
+      return TerminatedCount;
     }
     void Lifecycle.IModelLifecycle.InitializeModelItem()
     { }
@@ -115,6 +114,14 @@ namespace Selvozo
     }
     void Passes.IPassBlock.EnterToBlock(Transaction transaction)
     {
+      EntryCount++;
+      TerminatedCount += TerminationFactor;
+      OnEnter?.Invoke(this, EventArgs.Empty);
+      transaction.NextBlock = null;
+      OnRouting?.Invoke(this, EventArgs.Empty);
+      OnExit?.Invoke(this, EventArgs.Empty);
+      ExitCount++;
+      ModelRef.CheckTransactionTermination(transaction);
     }
     private void InitializeComponent()
     {
@@ -129,20 +136,32 @@ namespace Selvozo
     internal void Rebuild() { }
     public void ClearStatistics()
     {
+      EntryCount = 0;
+      ExitCount = 0;
+      TerminatedCount = 0;
     }
     public long Entries()
     {
-      return 0;
+      return EntryCount;
     }
 
     public long Exits()
     {
-      return 0;
+      return ExitCount;
     }
 
     public string Report()
     {
-      return "";
+      StringBuilder stringBuilder = new StringBuilder();
+      stringBuilder.AppendLine(new string('-', 100));
+      stringBuilder.AppendLine(new string(' ', Convert.ToInt32(50.0 - Math.Floor(Caption.Length / 2.0)) + 1) + Caption);
+      stringBuilder.AppendLine(new string('-', 100));
+      stringBuilder.AppendLine("Entradas totales                     : " + Entries());
+      stringBuilder.AppendLine("Salidas totales                      : " + Exits());
+      stringBuilder.AppendLine("Cuenta de terminacion                : " + Count());
+      stringBuilder.AppendLine();
+      stringBuilder.AppendLine();
+      return stringBuilder.ToString();
     }
     /// <summary>
     /// This override does not call the base Dispose.
@@ -159,7 +178,7 @@ namespace Selvozo
     { }
     public TUnbatcher(System.ComponentModel.IContainer container)
       : this()
-    { }
+    { container.Add(this); }
     internal TModel ModelRef;
     internal string Name;
     internal long EntryCount;

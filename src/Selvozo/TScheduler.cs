@@ -13,6 +13,10 @@ namespace Selvozo
         private double firstTime;
         private object tag;
         private EventHandler plannedHandler;
+        /// <summary>
+        /// Stands for the plan in the event chain, so that SetTime can replace it.
+        /// </summary>
+        private Transaction plan = new Transaction();
 
         public TScheduler()
         {
@@ -42,10 +46,12 @@ namespace Selvozo
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
+                plannedHandler = (EventHandler)Delegate.Combine(plannedHandler, value);
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
+                plannedHandler = (EventHandler)Delegate.Remove(plannedHandler, value);
             }
         }
 
@@ -57,22 +63,24 @@ namespace Selvozo
         {
             get
             {
-                return null;
+                return model;
             }
         }
 
         void Lifecycle.IModelLifecycle.SetModel(TModel model)
         {
+            this.model = model;
         }
 
         public double FirstTime
         {
             get
             {
-                return DefaultSettings.fieldimpl2;
+                return firstTime;
             }
             set
             {
+                firstTime = value;
             }
         }
 
@@ -80,10 +88,11 @@ namespace Selvozo
         {
             get
             {
-                return "";
+                return caption;
             }
             set
             {
+                caption = value;
             }
         }
 
@@ -96,27 +105,34 @@ namespace Selvozo
         {
             get
             {
-                return null;
+                return tag;
             }
             set
             {
+                tag = value;
             }
         }
 
         void Activation.IActivatable.Activate(Transaction transaction)
         {
+            plannedHandler?.Invoke(this, EventArgs.Empty);
         }
 
         void Lifecycle.IModelLifecycle.InitializeModelItem()
         {
+            SetTime(firstTime);
         }
 
         void Lifecycle.IModelLifecycle.DisposeModelItem()
         {
         }
 
+        /// <summary>
+        /// Plans the next OnPlanned at the given model time, in place of the one planned before.
+        /// </summary>
         public void SetTime(double time)
         {
+            model.Schedule(time, this, plan);
         }
     }
 }

@@ -201,16 +201,15 @@ namespace Selvozo
 		}
 
 		/// <summary>
-		/// Starts at 1 and adds field 0 of the transaction in service and of the interrupted one.
-		/// With no transactions held it still returns 1; with field 0 values of 2 and 3 it returns
-		/// 6.
+		/// Counts 1 for the transaction in service and adds field 0 of it and of the interrupted one.
+		/// With no transactions held it returns 0; with field 0 values of 2 and 3 it returns 6.
 		/// </summary>
 		public long Count()
 		{
-			long num = 1L;
+			long num = 0L;
 			if (current != null)
 			{
-				num += Convert.ToInt64(current.ExtNumericFields[0].Value);
+				num += 1L + Convert.ToInt64(current.ExtNumericFields[0].Value);
 			}
 			if (interruptedTransaction != null)
 			{
@@ -251,7 +250,7 @@ namespace Selvozo
 
 		public bool isReadyToGet(Transaction transaction)
 		{
-			return true;
+			return current == null;
 		}
 
 		/// <summary>
@@ -266,13 +265,13 @@ namespace Selvozo
 		public void SetTime(double time)
 		{
 			// Acts only when the event of current matches the given time. It reschedules current
-			// for the service time left, counted from the start of that event.
+			// for the service time left from now, counted from the start of that event.
 			if (current != null && current.CurrentEvent.CompareWith(time) == 0)
 			{
 				model.RemoveEvent(current);
-				// Example: service time 10 with an event started 4 time units ago gives 10 - 4 =
-				// 6.
-				model.AddEvent(current, currentServiceTime - (model.Time - current.CurrentEvent.Time));
+				// Example: service time 10 with an event started 4 time units ago gives now + 10 -
+				// 4 = now + 6.
+				model.AddEvent(current, model.Time + currentServiceTime - (model.Time - current.CurrentEvent.Time));
 			}
 		}
 
@@ -307,8 +306,7 @@ namespace Selvozo
 		void IActivatable.Activate(Transaction transaction)
 		{
 			statusText = "La actividad de la TServer se proceso y la Transaction es liberada y terminada";
-			current = null;
-			model.CheckTransactionTermination(transaction);
+			CompleteService();
 		}
 
 		void IPassBlock.DoPass()
@@ -321,86 +319,81 @@ namespace Selvozo
 		}
 
 		/// <summary>
-		/// With busyOnSuspend set, this records the stay time, clears fields 1 and 2, moves the
-		/// head of the chain to the next transaction and routes the finished one. Without it,
-		/// ExitFromBlock is called instead.
+		/// Records the stay time as a served exit, clears fields 1 and 2, moves the head of the chain
+		/// to the next transaction and routes the finished one.
 		/// </summary>
 		private void CompleteService()
 		{
 			statusText = "La Transaction finalizo su tiempo de servicio y esta lista para salir";
 			stayTime = model.Time - current.CurrentEvent.Time;
-			// busyOnSuspend is set only by Suspend while a transaction is in service, so stay
-			// statistics are gathered only on that path.
-			if (busyOnSuspend)
+			servedExitCount++;
+			totalTime += stayTime;
+			totalSquaredTime += stayTime * stayTime;
+			if (stayTime > maxTime)
 			{
-				exitCount++;
-				totalTime += stayTime;
-				totalSquaredTime += stayTime * stayTime;
-				if (stayTime > maxTime)
+				maxTime = stayTime;
+			}
+			if (stayTime < minTime)
+			{
+				minTime = stayTime;
+			}
+			// Fields 2 and 1 are cleared before the transaction leaves, so the next block does
+			// not see its paused or waiting time.
+			current.ExtNumericFields[2].Value = 0L;
+			current.ExtNumericFields[1].Value = 0L;
+			Transaction transaction = current;
+			// The head moves to the next transaction before Remove, while the link can still
+			// be read.
+			current = current.NextInSameSet;
+			transaction.Remove();
+			transaction.NextBlock = null;
+			routingHandler?.Invoke(transaction);
+			exitHandler?.Invoke(transaction);
+			if (model.ReRouteByAttribute >= 0)
+			{
+				model.SetBlockAttribute = model.ReRouteByAttribute;
+			}
+			if (model.RouteIf is SelectionHandler)
+			{
+				((SelectionHandler)model.RouteIf)(transaction);
+			}
+			else if (model.RouteIf == null)
+			{
+				// RouteBlockTo holds a block name or a special code: "-1" skips the branch,
+				// "-2" disposes the transaction, "-3" activates it at the current time, and
+				// any other value sets NextBlock from that name.
+				if (model.RouteBlockTo != "-1")
 				{
-					maxTime = stayTime;
-				}
-				if (stayTime < minTime)
-				{
-					minTime = stayTime;
-				}
-				// Fields 2 and 1 are cleared before the transaction leaves, so the next block does
-				// not see its paused or waiting time.
-				current.ExtNumericFields[2].Value = 0L;
-				current.ExtNumericFields[1].Value = 0L;
-				Transaction transaction = current;
-				// The head moves to the next transaction before Remove, while the link can still
-				// be read.
-				current = current.NextInSameSet;
-				transaction.Remove();
-				if (model.ReRouteByAttribute >= 0)
-				{
-					model.SetBlockAttribute = model.ReRouteByAttribute;
-				}
-				if (model.RouteIf is SelectionHandler)
-				{
-					((SelectionHandler)model.RouteIf)();
-				}
-				else if (model.RouteIf == null)
-				{
-					// RouteBlockTo holds a block name or a special code: "-1" skips the branch,
-					// "-2" disposes the transaction, "-3" activates it at the current time, and
-					// any other value sets NextBlock from that name.
-					if (model.RouteBlockTo != "-1")
+					if (model.RouteBlockTo == "-2")
 					{
-						if (model.RouteBlockTo == "-2")
-						{
-							transaction.Dispose();
-							transaction = null;
-						}
-						else if (model.RouteBlockTo == "-3")
-						{
-							transaction.Activate(model.Time);
-						}
-						else
-						{
-							transaction.NextBlock = (IBlock)model.BlockByName(model.RouteBlockTo);
-						}
+						transaction.Dispose();
+						transaction = null;
 					}
-					// After "-2" the transaction is null, so this step is skipped. After "-1" or
-					// "-3" it still looks up a block by the RouteBlockTo text.
-					if (transaction != null)
+					else if (model.RouteBlockTo == "-3")
 					{
-						((IBlock)model.BlockByName(model.RouteBlockTo)).EnterToBlock(transaction);
+						transaction.Activate(model.Time);
+						transaction = null;
 					}
-				}
-				else
-				{
-					((IBlock)model.BlockByName(Convert.ToString(model.RouteIf))).EnterToBlock(transaction);
+					else
+					{
+						transaction.NextBlock = (IBlock)model.BlockByName(model.RouteBlockTo);
+					}
 				}
 			}
 			else
 			{
-				ExitFromBlock();
+				transaction.NextBlock = (IBlock)model.BlockByName(Convert.ToString(model.RouteIf));
 			}
-			// Whichever transaction is now at the head starts a full service time from now.
+			// After "-2" and "-3" the transaction is null and nothing more is handed on; otherwise it
+			// enters its NextBlock or, with none, is terminated.
+			if (transaction != null)
+			{
+				model.CheckTransactionTermination(transaction);
+			}
+			// Whichever transaction is now at the head starts its own full service time from now.
 			if (current != null)
 			{
+				currentServiceTime = serviceTimeIndex >= 0 ? current.NumericValues[(int)serviceTimeIndex] : serviceTime;
 				model.AddEvent(current, model.Time + currentServiceTime);
 			}
 		}
@@ -415,6 +408,7 @@ namespace Selvozo
 			{
 				entryCount++;
 				transaction.AssignTime = model.Time;
+				enterHandler?.Invoke(transaction);
 				AddTransaction(transaction);
 				// Only a transaction that became the head, because the server was empty, starts
 				// service here.
@@ -480,8 +474,6 @@ namespace Selvozo
 
 		public void Resume()
 		{
-			// Resume also counts as an entry, so Entries() includes resumes.
-			entryCount++;
 			interruptible = true;
 			if (current != null)
 			{
@@ -495,12 +487,12 @@ namespace Selvozo
 		}
 
 		/// <summary>
-		/// Returns the interruptible flag itself, which Pause sets to false, so it is true when the
-		/// server is not paused.
+		/// Pause clears the interruptible flag and Resume sets it, so the server is paused while the
+		/// flag is false.
 		/// </summary>
 		public bool isPaused()
 		{
-			return interruptible;
+			return !interruptible;
 		}
 
 		/// <summary>
@@ -629,7 +621,7 @@ namespace Selvozo
 
 		/// <summary>
 		/// Takes current's event off the schedule and records whether the server was busy or idle
-		/// at suspension. CompleteService reads that busy flag.
+		/// at suspension.
 		/// </summary>
 		public void Suspend()
 		{
@@ -707,7 +699,7 @@ namespace Selvozo
 
 		public long Exits()
 		{
-			return exitCount;
+			return exitCount + servedExitCount + interruptedExitCount;
 		}
 
 		public long ExitsServed()
@@ -803,9 +795,8 @@ namespace Selvozo
 		{
 			if (entryCount > 0L)
 			{
-				// These use field 2 of current without a null check, so they need a transaction in
-				// service once there has been an entry.
-				return (exitCount + servedExitCount) + (interruptedTime + current.ExtNumericFields[2].Value);
+				// An idle server adds no field 2.
+				return (exitCount + servedExitCount) + (interruptedTime + (current == null ? 0.0 : current.ExtNumericFields[2].Value));
 			}
 			return 0.0;
 		}
@@ -814,7 +805,7 @@ namespace Selvozo
 		{
 			if (entryCount > 0L)
 			{
-				return model.MeanTime - AverageTime() - (exitCount + servedExitCount) + interruptedTime + current.ExtNumericFields[2].Value;
+				return model.MeanTime - AverageTime() - (exitCount + servedExitCount) + interruptedTime + (current == null ? 0.0 : current.ExtNumericFields[2].Value);
 			}
 			return 0.0;
 		}
@@ -823,7 +814,7 @@ namespace Selvozo
 		{
 			if (entryCount > 0L)
 			{
-				return (model.MeanTime - AverageTime() - (exitCount + servedExitCount) + interruptedTime + current.ExtNumericFields[2].Value) / model.Time * 100.0;
+				return (model.MeanTime - AverageTime() - (exitCount + servedExitCount) + interruptedTime + (current == null ? 0.0 : current.ExtNumericFields[2].Value)) / model.Time * 100.0;
 			}
 			return 0.0;
 		}
@@ -833,7 +824,7 @@ namespace Selvozo
 			long num = exitCount + servedExitCount;
 			if (entryCount > 0L)
 			{
-				long num2 = Convert.ToInt64(model.MeanTime - AverageTime() - (exitCount + servedExitCount) + interruptedTime + current.ExtNumericFields[2].Value);
+				long num2 = Convert.ToInt64(model.MeanTime - AverageTime() - (exitCount + servedExitCount) + interruptedTime + (current == null ? 0.0 : current.ExtNumericFields[2].Value));
 				if (num2 > 0L)
 				{
 					num = (exitCount + servedExitCount) + num2;

@@ -183,8 +183,6 @@ namespace Selvozo
 		void IModelLifecycle.InitializeModelItem()
 		{
 			isClosed = false;
-			// Every run starts in batch search mode, whatever was set before.
-			searchMode = SearchModes.SearchBatch;
 			transactionsById = new Dictionary<long, Transaction>();
 			transactionsByKey = new Dictionary<EntryKey, Transaction>();
 			selectedById = new Dictionary<long, Transaction>();

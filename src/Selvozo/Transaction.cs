@@ -1,3 +1,5 @@
+using System.Runtime.CompilerServices;
+
 namespace Selvozo
 {
     /// <summary>
@@ -16,8 +18,19 @@ namespace Selvozo
         internal long createdTime;
         internal long executedTime;
         internal Holders.TransactionHolder distribution;
+        internal long id;
+        internal long copyId;
         public bool isInterruptive;
         public object Tag;
+        /// <summary>
+        /// The model time at which the transaction entered the block it is in.
+        /// </summary>
+        public double AssignTime;
+        /// <summary>
+        /// The user's values; a server takes its service time from one of them (index 0 by default).
+        /// </summary>
+        public double[] NumericValues = new double[10];
+        internal StrongBox<double>[] ExtNumericFields = { new StrongBox<double>(), new StrongBox<double>(), new StrongBox<double>() };
 
         /// <summary>
         /// A new transaction starts with priority 0, is not interruptive and has no Tag.
@@ -34,18 +47,22 @@ namespace Selvozo
         {
             get
             {
-                return 0;
+                return priority;
             }
             set
             {
+                priority = value;
             }
         }
 
+        /// <summary>
+        /// 1, or for a batch itself and every transaction that it carries.
+        /// </summary>
         public int Count
         {
             get
             {
-                return 0;
+                return distribution == null ? 1 : 1 + distribution.Size;
             }
         }
 
@@ -53,7 +70,7 @@ namespace Selvozo
         {
             get
             {
-                return 0L;
+                return id;
             }
         }
 
@@ -61,8 +78,99 @@ namespace Selvozo
         {
             get
             {
-                return 0L;
+                return copyId;
             }
+        }
+
+        /// <summary>
+        /// The block the transaction is headed for and, once entered, the block it is in.
+        /// </summary>
+        public IBlock NextBlock
+        {
+            get
+            {
+                return targetBlock;
+            }
+            set
+            {
+                targetBlock = value;
+            }
+        }
+
+        internal Timing.TimingRecord CurrentEvent
+        {
+            get
+            {
+                return owner;
+            }
+        }
+
+        internal Transaction NextInSameSet
+        {
+            get
+            {
+                return next;
+            }
+        }
+
+        internal Transaction LastInSameSet
+        {
+            get
+            {
+                Transaction last = this;
+                while (last.next != null)
+                {
+                    last = last.next;
+                }
+                return last;
+            }
+        }
+
+        /// <summary>
+        /// Links transaction behind the last one of the set that member belongs to.
+        /// </summary>
+        internal void AddInSameSet(Transaction member, Transaction transaction)
+        {
+            Transaction last = member.LastInSameSet;
+            last.next = transaction;
+            transaction.previous = last;
+        }
+
+        /// <summary>
+        /// Cuts the run from first to last out of its set.
+        /// </summary>
+        internal void DeleteInSameSet(Transaction first, Transaction last)
+        {
+            if (first.previous != null)
+            {
+                first.previous.next = last.next;
+            }
+            if (last.next != null)
+            {
+                last.next.previous = first.previous;
+            }
+            first.previous = null;
+            last.next = null;
+        }
+
+        internal void Remove()
+        {
+            DeleteInSameSet(this, this);
+        }
+
+        /// <summary>
+        /// Enters NextBlock at the given model time.
+        /// </summary>
+        public void Activate(double time)
+        {
+            TModel model = targetBlock.Model;
+            model.Schedule(time, model, this);
+        }
+
+        internal void Dispose()
+        {
+            Scheduling.Scheduler.Cancel(owner);
+            Remove();
         }
 
         internal void ClearState()
