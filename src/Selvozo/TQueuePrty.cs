@@ -63,10 +63,12 @@ namespace Selvozo
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
+                routingHandler = (EventHandler)Delegate.Combine(routingHandler, value);
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
+                routingHandler = (EventHandler)Delegate.Remove(routingHandler, value);
             }
         }
 
@@ -75,10 +77,12 @@ namespace Selvozo
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
+                timeEndedHandler = (EventHandler)Delegate.Combine(timeEndedHandler, value);
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
+                timeEndedHandler = (EventHandler)Delegate.Remove(timeEndedHandler, value);
             }
         }
 
@@ -87,10 +91,12 @@ namespace Selvozo
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
+                exitHandler = (EventHandler)Delegate.Combine(exitHandler, value);
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
+                exitHandler = (EventHandler)Delegate.Remove(exitHandler, value);
             }
         }
 
@@ -99,10 +105,12 @@ namespace Selvozo
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
+                enterHandler = (EventHandler)Delegate.Combine(enterHandler, value);
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
+                enterHandler = (EventHandler)Delegate.Remove(enterHandler, value);
             }
         }
 
@@ -111,10 +119,12 @@ namespace Selvozo
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
+                interruptionHandler = (EventHandler)Delegate.Combine(interruptionHandler, value);
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
+                interruptionHandler = (EventHandler)Delegate.Remove(interruptionHandler, value);
             }
         }
 
@@ -132,27 +142,32 @@ namespace Selvozo
 
         public override void SetTime(double time)
         {
+            base.SetTime(time);
         }
 
         public override bool Send(IBlock block)
         {
-            return true;
+            return base.Send(block);
         }
 
         void Activation.IActivatable.Activate(Transaction transaction)
         {
+            TimeEnded(transaction);
         }
 
         void Passes.IPassBlock.DoPass()
         {
+            Pass();
         }
 
         void Passes.IPassBlock.EnterToBlock(Transaction transaction)
         {
+            Enter(transaction);
         }
 
         internal override void ExitFromBlock()
         {
+            base.ExitFromBlock();
         }
 
         internal virtual void KickFromBlock()
@@ -163,12 +178,61 @@ namespace Selvozo
         {
         }
 
+        /// <summary>
+        /// Appends the transaction to the subqueue of its priority; the head of the line is the
+        /// first of the highest subqueue.
+        /// </summary>
         internal override void AddTransaction(Transaction transaction)
         {
+            Dispatching.RouteState node = FindOrAddNode(transaction.Priority);
+            if (node.Source == null)
+            {
+                node.Source = transaction;
+            }
+            else
+            {
+                node.Source.AddInSameSet(node.Source, transaction);
+            }
+            head = queueTail.Source;
         }
 
         internal override void RemoveTransaction(Transaction transaction)
         {
+            Dispatching.RouteState node = FindOrAddNode(transaction.Priority);
+            if (node.Source == transaction)
+            {
+                node.Source = transaction.NextInSameSet;
+            }
+            transaction.Remove();
+            if (node.Source == null)
+            {
+                ReleaseSubqueue(node);
+            }
+            head = subqueueCount == 0 ? null : queueTail.Source;
+        }
+
+        internal override void RaiseEnter(Transaction transaction)
+        {
+            enterHandler?.Invoke(transaction);
+        }
+
+        internal override void RaiseRouting(Transaction transaction)
+        {
+            routingHandler?.Invoke(transaction);
+        }
+
+        internal override void RaiseExit(Transaction transaction)
+        {
+            exitHandler?.Invoke(transaction);
+        }
+
+        /// <summary>
+        /// A transaction whose time ended is interrupted: both events are raised.
+        /// </summary>
+        internal override void RaiseTimeEnded(Transaction transaction)
+        {
+            timeEndedHandler?.Invoke(transaction);
+            interruptionHandler?.Invoke(transaction);
         }
 
         /// <summary>
@@ -237,8 +301,28 @@ namespace Selvozo
             return created;
         }
 
+        /// <summary>
+        /// Unlinks an emptied subqueue; Next leads to the lower priorities, Previous to the higher.
+        /// </summary>
         internal void ReleaseSubqueue(Dispatching.RouteState a)
         {
+            if (a.Next != null)
+            {
+                a.Next.Previous = a.Previous;
+            }
+            else
+            {
+                this.queueHead = a.Previous;
+            }
+            if (a.Previous != null)
+            {
+                a.Previous.Next = a.Next;
+            }
+            else
+            {
+                this.queueTail = a.Next;
+            }
+            this.subqueueCount--;
         }
 
         public override bool isReadyToGet(Transaction transaction)
@@ -248,16 +332,20 @@ namespace Selvozo
 
         public int MinPriority()
         {
-            return 0;
+            return this.subqueueCount == 0 ? 0 : this.queueHead.Depth;
         }
 
         public int MaxPriority()
         {
-            return 0;
+            return this.subqueueCount == 0 ? 0 : this.queueTail.Depth;
         }
 
         internal override void Reset()
         {
+            base.Reset();
+            this.queueHead = null;
+            this.queueTail = null;
+            this.subqueueCount = 0;
         }
 
         internal virtual void ResetSubqueue(Dispatching.RouteState queHead)
@@ -266,16 +354,17 @@ namespace Selvozo
 
         public long ExitsByInterruption()
         {
-            return 0L;
+            return timeEndedCount;
         }
 
         public override void ClearStatistics()
         {
+            base.ClearStatistics();
         }
 
         public override string Report()
         {
-            return "";
+            return base.Report();
         }
     }
 }

@@ -108,30 +108,60 @@ namespace Selvozo
 
 		void IActivatable.Activate(Transaction transaction)
 		{
+			TimeEnded(transaction);
 		}
 
 		void IPassBlock.DoPass()
 		{
+			Pass();
 		}
 
 		public override bool Send(IBlock block)
 		{
-			return true;
+			return base.Send(block);
 		}
 
 		internal override void ExitFromBlock()
 		{
+			base.ExitFromBlock();
 		}
 
 		void IPassBlock.EnterToBlock(Transaction transaction)
 		{
+			Enter(transaction);
 		}
 
 		/// <summary>
-		/// An override with an empty body, so a transaction added here is not stored in the stack.
+		/// Puts the transaction in front of the line, so the newest leaves first.
 		/// </summary>
 		internal override void AddTransaction(Transaction transaction)
 		{
+			transaction.next = head;
+			if (head != null)
+			{
+				head.previous = transaction;
+			}
+			head = transaction;
+		}
+
+		internal override void RaiseEnter(Transaction transaction)
+		{
+			enterHandler?.Invoke(transaction);
+		}
+
+		internal override void RaiseRouting(Transaction transaction)
+		{
+			routingHandler?.Invoke(transaction);
+		}
+
+		internal override void RaiseExit(Transaction transaction)
+		{
+			exitHandler?.Invoke(transaction);
+		}
+
+		internal override void RaiseTimeEnded(Transaction transaction)
+		{
+			timeEndedHandler?.Invoke(transaction);
 		}
 	}
 }
