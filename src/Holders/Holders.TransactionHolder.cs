@@ -5,7 +5,8 @@ using System.Windows.Forms;
 namespace Holders
 {
     /// <summary>
-    /// Holds at most two transactions in First and Second; Get always returns null.
+    /// Holds the transactions that a batch carries, chained from First to Second over the set
+    /// links; Get takes them in the order they were put.
     /// </summary>
     class TransactionHolder
     {
@@ -14,13 +15,37 @@ namespace Holders
         internal Transaction Second;
         internal void Put(Transaction transaction)
         {
+            if (First == null)
+            {
+                First = transaction;
+            }
+            else
+            {
+                Second.AddInSameSet(Second, transaction);
+            }
+            Second = transaction;
+            Size++;
         }
         internal Transaction Get()
         {
-            return null;
+            Transaction transaction = First;
+            if (transaction != null)
+            {
+                First = transaction.NextInSameSet;
+                transaction.Remove();
+                Size--;
+                if (First == null)
+                {
+                    Second = null;
+                }
+            }
+            return transaction;
         }
         internal void Clear()
         {
+            while (Get() != null)
+            {
+            }
         }
     }
 }

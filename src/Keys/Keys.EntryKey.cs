@@ -5,27 +5,26 @@ using System.Windows.Forms;
 namespace Keys
 {
     /// <summary>
-    /// The constructor does not store its arguments, so Id and CopyId stay 0.
+    /// The key of a stored transaction: its Id and CopyId.
     /// </summary>
     class EntryKey
     {
         public long Id, CopyId;
 
-            public EntryKey(long _id, long _copyid) { }
+            public EntryKey(long _id, long _copyid) { Id = _id; CopyId = _copyid; }
 
       /// <summary>
-      /// Equals always returns true and GetHashCode always 0, so a dictionary using this comparer
-      /// treats all keys as one entry.
+      /// Two keys are one entry when both their Id and their CopyId are equal.
       /// </summary>
       public class KeyComparer : System.Collections.Generic.IEqualityComparer<EntryKey>
       {
             public bool Equals(EntryKey x, EntryKey y)
             {
-                return true;
+                return x.Id == y.Id && x.CopyId == y.CopyId;
             }
             public int GetHashCode(EntryKey obj)
             {
-                return 0;
+                return (obj.Id * 31 + obj.CopyId).GetHashCode();
             }
         }
     }

@@ -195,25 +195,31 @@ namespace Selvozo
     internal Transaction LastTransaction = new Transaction();
     internal object UserData;
     private System.ComponentModel.IContainer components;
+    /// <summary>
+    /// The unbatcher's events are raised with the transaction as sender, so that OnRouting can set
+    /// its NextBlock.
+    /// </summary>
     public event EventHandler OnRouting;
     public event EventHandler OnExit;
     public event EventHandler OnEnter;
     [Browsable(false)]
     public TModel Model
     {
-      get { return default(TModel); }
+      get { return ModelRef; }
     }
     void Lifecycle.IModelLifecycle.SetModel(TModel model)
     {
+      ModelRef = model;
     }
     public string Caption
     {
       get
       {
-        return "";
+        return Name ?? "";
       }
       set
       {
+        Name = value;
       }
     }
     [Bindable(true)]
@@ -221,9 +227,10 @@ namespace Selvozo
     [Localizable(false)]
     public object Tag
     {
-      get { return default(object); }
+      get { return UserData; }
       set
       {
+        UserData = value;
       }
     }
     public long Count()
@@ -247,11 +254,31 @@ namespace Selvozo
     {
       return true;
     }
+    /// <summary>
+    /// Sends on every transaction that the batch carries, then the batch itself.
+    /// </summary>
     void Passes.IPassBlock.EnterToBlock(Transaction transaction)
     {
+      EntryCount++;
+      OnEnter?.Invoke(transaction, EventArgs.Empty);
+      if (transaction.distribution != null)
+      {
+        for (Transaction carried = transaction.distribution.Get(); carried != null; carried = transaction.distribution.Get())
+        {
+          Deliver(carried);
+        }
+      }
+      Deliver(transaction);
     }
     internal void Open() { }
-    internal void Deliver(Transaction transaction) { }
+    internal void Deliver(Transaction transaction)
+    {
+      transaction.NextBlock = null;
+      OnRouting?.Invoke(transaction, EventArgs.Empty);
+      OnExit?.Invoke(transaction, EventArgs.Empty);
+      ExitCount++;
+      ModelRef.CheckTransactionTermination(transaction);
+    }
     internal void Accept(Transaction transaction) { }
     internal void Flush() { }
     internal void Pause() { }
@@ -260,18 +287,28 @@ namespace Selvozo
     internal void Resume() { }
     public void ClearStatistics()
     {
+      EntryCount = 0;
+      ExitCount = 0;
     }
     public long Entries()
     {
-      return 0;
+      return EntryCount;
     }
     public long Exits()
     {
-      return 0;
+      return ExitCount;
     }
     public string Report()
     {
-      return "";
+      StringBuilder stringBuilder = new StringBuilder();
+      stringBuilder.AppendLine(new string('-', 100));
+      stringBuilder.AppendLine(new string(' ', Convert.ToInt32(50.0 - Math.Floor(Caption.Length / 2.0)) + 1) + Caption);
+      stringBuilder.AppendLine(new string('-', 100));
+      stringBuilder.AppendLine("Entradas totales                     : " + Entries());
+      stringBuilder.AppendLine("Salidas totales                      : " + Exits());
+      stringBuilder.AppendLine();
+      stringBuilder.AppendLine();
+      return stringBuilder.ToString();
     }
     /// <summary>
     /// Unlike the terminator, this override passes disposal on to the base component.

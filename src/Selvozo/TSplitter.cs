@@ -8,8 +8,8 @@ using Selvozo;
 namespace Selvozo
 {
 	/// <summary>
-	/// TSplitter takes entries and reports its entry and exit counts. Exits() returns emittedCount,
-	/// not exitCount.
+	/// TSplitter sends on each entering transaction and SplitFactor copies of it (same Id, CopyId 1
+	/// to SplitFactor). Exits() returns emittedCount, every transaction sent on.
 	/// </summary>
 	public class TSplitter : Component, IPassBlock, IBlock, IModelItem, IModelLifecycle
 	{
@@ -162,9 +162,7 @@ namespace Selvozo
 
 		void IModelLifecycle.InitializeModelItem()
 		{
-			// Initialization copies exitCount into entryCount instead of setting it to zero, so
-			// entries from an earlier run can carry into the next.
-			entryCount = exitCount;
+			entryCount = 0L;
 		}
 
 		void IPassBlock.DoPass()
@@ -197,18 +195,47 @@ namespace Selvozo
 
 		void IPassBlock.EnterToBlock(Transaction transaction)
 		{
+			entryCount++;
+			enterHandler?.Invoke(transaction);
+			// The copies are made before the transaction goes on, so they carry its values as it
+			// entered.
+			Transaction[] copies = new Transaction[splitRatio];
+			for (int i = 0; i < splitRatio; i++)
+			{
+				copies[i] = CreateCopy(transaction, i + 1);
+			}
+			RouteCopy(transaction);
+			foreach (Transaction copy in copies)
+			{
+				RouteCopy(copy);
+			}
 		}
 
 		internal void ProcessInput()
 		{
 		}
 
-		internal void CreateCopy(Transaction transaction)
+		internal Transaction CreateCopy(Transaction transaction, long copyId)
 		{
+			Transaction copy = new Transaction();
+			copy.id = transaction.id;
+			copy.copyId = copyId;
+			copy.Priority = transaction.Priority;
+			copy.isInterruptive = transaction.isInterruptive;
+			copy.Tag = transaction.Tag;
+			copy.startValue = transaction.startValue;
+			copy.AssignTime = transaction.AssignTime;
+			transaction.NumericValues.CopyTo(copy.NumericValues, 0);
+			return copy;
 		}
 
 		internal void RouteCopy(Transaction transaction)
 		{
+			emittedCount++;
+			transaction.NextBlock = null;
+			routingHandler?.Invoke(transaction);
+			exitHandler?.Invoke(transaction);
+			model.CheckTransactionTermination(transaction);
 		}
 
 		internal void EmitCopies()
@@ -238,6 +265,9 @@ namespace Selvozo
 
 		public void ClearStatistics()
 		{
+			entryCount = 0L;
+			exitCount = 0L;
+			emittedCount = 0L;
 		}
 
 		public long Entries()

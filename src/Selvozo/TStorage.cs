@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
+using System.Text;
 using Keys;
 using Lifecycle;
 using Passes;
@@ -20,6 +21,8 @@ namespace Selvozo
 		internal TModel model;
 
 		internal string storageName;
+
+		internal long entryCount;
 
 		internal long exitCount;
 
@@ -158,12 +161,11 @@ namespace Selvozo
 		}
 
 		/// <summary>
-		/// Reads field 0 of lastTransaction with no null check, so it needs at least one stored
-		/// transaction.
+		/// The transactions kept and not selected.
 		/// </summary>
 		public long CountStored()
 		{
-			return Convert.ToInt64(exitingCount + lastTransaction.ExtNumericFields[0].Value);
+			return transactionsByKey.Count;
 		}
 
 		public long CountSelected()
@@ -183,10 +185,11 @@ namespace Selvozo
 		void IModelLifecycle.InitializeModelItem()
 		{
 			isClosed = false;
+			ResetStorage();
 			transactionsById = new Dictionary<long, Transaction>();
-			transactionsByKey = new Dictionary<EntryKey, Transaction>();
+			transactionsByKey = new Dictionary<EntryKey, Transaction>(new EntryKey.KeyComparer());
 			selectedById = new Dictionary<long, Transaction>();
-			selectedByKey = new Dictionary<EntryKey, Transaction>();
+			selectedByKey = new Dictionary<EntryKey, Transaction>(new EntryKey.KeyComparer());
 		}
 
 		void IPassBlock.DoPass()
@@ -210,6 +213,9 @@ namespace Selvozo
 
 		void IPassBlock.EnterToBlock(Transaction transaction)
 		{
+			entryCount++;
+			Store(transaction);
+			enterHandler?.Invoke(transaction);
 		}
 
 		internal void EnterStorage()
@@ -229,45 +235,136 @@ namespace Selvozo
 		}
 
 		/// <summary>
-		/// The Select overloads always return 0.
+		/// The Select overloads move stored transactions into the selection and return how many.
+		/// By Id, SearchMode ById selects the first stored with that Id, ByIdAndCopyId every copy.
 		/// </summary>
 		public int Select(long Id)
 		{
-			return 0;
+			int count = 0;
+			Transaction transaction;
+			while ((count == 0 || searchMode == SearchModes.ByIdAndCopyId) && transactionsById.TryGetValue(Id, out transaction))
+			{
+				Retrieve(transaction);
+				count++;
+			}
+			return count;
 		}
 
 		public int Select(long Id, long CopyId)
 		{
-			return 0;
+			Transaction transaction;
+			if (!transactionsByKey.TryGetValue(new EntryKey(Id, CopyId), out transaction))
+			{
+				return 0;
+			}
+			Retrieve(transaction);
+			return 1;
 		}
 
+		/// <summary>
+		/// Selects at most Top stored transactions for which Criteria answers true.
+		/// </summary>
 		public int Select(SelectionHandler Criteria, int Top)
 		{
-			return 0;
+			int count = 0;
+			foreach (Transaction transaction in new List<Transaction>(transactionsByKey.Values))
+			{
+				if (count < Top && Criteria(transaction))
+				{
+					Retrieve(transaction);
+					count++;
+				}
+			}
+			return count;
 		}
 
+		/// <summary>
+		/// Keeps the transaction under its key, and chains it behind the stored ones with its Id.
+		/// </summary>
 		private void Store(Transaction transaction)
 		{
+			Transaction first;
+			if (transactionsById.TryGetValue(transaction.Id, out first))
+			{
+				first.AddInSameSet(first, transaction);
+			}
+			else
+			{
+				transactionsById[transaction.Id] = transaction;
+			}
+			StoreByKey(transaction, new EntryKey(transaction.Id, transaction.CopyId));
 		}
 
 		private void StoreByKey(Transaction transaction, EntryKey key)
 		{
+			transactionsByKey[key] = transaction;
 		}
 
+		/// <summary>
+		/// Sends the selected on: as one batch that the first of them carries the others in, or
+		/// each alone.
+		/// </summary>
 		public void Post(bool Batched)
 		{
+			List<Transaction> selected = new List<Transaction>(selectedByKey.Values);
+			selectedByKey.Clear();
+			selectedCount = 0L;
+			if (Batched && selected.Count > 0)
+			{
+				selected[0].distribution = new Holders.TransactionHolder();
+				for (int i = 1; i < selected.Count; i++)
+				{
+					selected[0].distribution.Put(selected[i]);
+				}
+				ReleaseStored(selected[0]);
+				return;
+			}
+			foreach (Transaction transaction in selected)
+			{
+				ReleaseStored(transaction);
+			}
 		}
 
 		public void Unselect()
 		{
+			foreach (Transaction transaction in selectedByKey.Values)
+			{
+				Store(transaction);
+			}
+			selectedByKey.Clear();
+			selectedCount = 0L;
 		}
 
+		/// <summary>
+		/// Takes a stored transaction out of the storage into the selection.
+		/// </summary>
 		internal void Retrieve(Transaction transaction)
 		{
+			EntryKey key = new EntryKey(transaction.Id, transaction.CopyId);
+			transactionsByKey.Remove(key);
+			if (transactionsById[transaction.Id] == transaction)
+			{
+				if (transaction.NextInSameSet != null)
+				{
+					transactionsById[transaction.Id] = transaction.NextInSameSet;
+				}
+				else
+				{
+					transactionsById.Remove(transaction.Id);
+				}
+			}
+			transaction.Remove();
+			selectedByKey[key] = transaction;
+			selectedCount++;
 		}
 
 		internal void ReleaseStored(Transaction transaction)
 		{
+			exitCount += transaction.Count;
+			transaction.NextBlock = null;
+			routingHandler?.Invoke(transaction);
+			exitHandler?.Invoke(transaction);
+			model.CheckTransactionTermination(transaction);
 		}
 
 		internal void CompleteStore()
@@ -292,15 +389,17 @@ namespace Selvozo
 
 		public void ClearStatistics()
 		{
+			entryCount = 0L;
+			exitCount = 0L;
 		}
 
 		/// <summary>
-		/// Entries() returns the selected count and Exits() the exit counter, which CountExiting
-		/// also returns.
+		/// Entries() counts the entries and Exits() the exit counter, which CountExiting also
+		/// returns.
 		/// </summary>
 		public long Entries()
 		{
-			return selectedCount;
+			return entryCount;
 		}
 
 		public long Exits()
@@ -308,12 +407,19 @@ namespace Selvozo
 			return exitCount;
 		}
 
-		/// <summary>
-		/// Returns an empty string, so this block adds nothing to the report.
-		/// </summary>
 		public string Report()
 		{
-			return "";
+			StringBuilder stringBuilder = new StringBuilder();
+			stringBuilder.AppendLine(new string('-', 100));
+			stringBuilder.AppendLine(new string(' ', Convert.ToInt32(50.0 - Math.Floor(Caption.Length / 2.0)) + 1) + Caption);
+			stringBuilder.AppendLine(new string('-', 100));
+			stringBuilder.AppendLine("Entradas totales                     : " + Entries());
+			stringBuilder.AppendLine("Salidas totales                      : " + Exits());
+			stringBuilder.AppendLine("Transactions almacenadas             : " + CountStored());
+			stringBuilder.AppendLine("Transactions seleccionadas           : " + CountSelected());
+			stringBuilder.AppendLine();
+			stringBuilder.AppendLine();
+			return stringBuilder.ToString();
 		}
 
 		protected override void Dispose(bool disposing)
