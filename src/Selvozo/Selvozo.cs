@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using System.Text;
 using System.Windows.Forms;
 
 namespace Selvozo
@@ -152,16 +151,10 @@ namespace Selvozo
 
     public string Report()
     {
-      StringBuilder stringBuilder = new StringBuilder();
-      stringBuilder.AppendLine(new string('-', 100));
-      stringBuilder.AppendLine(new string(' ', Convert.ToInt32(50.0 - Math.Floor(Caption.Length / 2.0)) + 1) + Caption);
-      stringBuilder.AppendLine(new string('-', 100));
-      stringBuilder.AppendLine("Entradas totales                     : " + Entries());
-      stringBuilder.AppendLine("Salidas totales                      : " + Exits());
-      stringBuilder.AppendLine("Cuenta de terminacion                : " + Count());
-      stringBuilder.AppendLine();
-      stringBuilder.AppendLine();
-      return stringBuilder.ToString();
+      return Text.TextUtil.Report(Caption,
+        "Entradas totales                     : " + Entries(),
+        "Salidas totales                      : " + Exits(),
+        "Cuenta de terminacion                : " + Count());
     }
     /// <summary>
     /// This override does not call the base Dispose.
@@ -300,15 +293,9 @@ namespace Selvozo
     }
     public string Report()
     {
-      StringBuilder stringBuilder = new StringBuilder();
-      stringBuilder.AppendLine(new string('-', 100));
-      stringBuilder.AppendLine(new string(' ', Convert.ToInt32(50.0 - Math.Floor(Caption.Length / 2.0)) + 1) + Caption);
-      stringBuilder.AppendLine(new string('-', 100));
-      stringBuilder.AppendLine("Entradas totales                     : " + Entries());
-      stringBuilder.AppendLine("Salidas totales                      : " + Exits());
-      stringBuilder.AppendLine();
-      stringBuilder.AppendLine();
-      return stringBuilder.ToString();
+      return Text.TextUtil.Report(Caption,
+        "Entradas totales                     : " + Entries(),
+        "Salidas totales                      : " + Exits());
     }
     /// <summary>
     /// Unlike the terminator, this override passes disposal on to the base component.

@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using System.Text;
 using Lifecycle;
 using Passes;
 using Activation;
@@ -295,20 +294,14 @@ namespace Selvozo
 
 		public virtual string Report()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(new string('-', 100));
-			stringBuilder.AppendLine(new string(' ', Convert.ToInt32(50.0 - Math.Floor(Caption.Length / 2.0)) + 1) + Caption);
-			stringBuilder.AppendLine(new string('-', 100));
-			stringBuilder.AppendLine("Entradas totales                     : " + Entries());
-			stringBuilder.AppendLine("Salidas totales                      : " + Exits());
-			stringBuilder.AppendLine("Salidas por tiempo terminado         : " + timeEndedCount);
-			stringBuilder.AppendLine("Transactions en la cola              : " + Count());
-			stringBuilder.AppendLine("Tiempo de espera promedio            : " + (exitCount > 0L ? totalWait / exitCount : 0.0));
-			stringBuilder.AppendLine("Tiempo de espera maximo              : " + (exitCount > 0L ? maxWait : 0.0));
-			stringBuilder.AppendLine("Tiempo de espera minimo              : " + (exitCount > 0L ? minWait : 0.0));
-			stringBuilder.AppendLine();
-			stringBuilder.AppendLine();
-			return stringBuilder.ToString();
+			return Text.TextUtil.Report(Caption,
+				"Entradas totales                     : " + Entries(),
+				"Salidas totales                      : " + Exits(),
+				"Salidas por tiempo terminado         : " + timeEndedCount,
+				"Transactions en la cola              : " + Count(),
+				"Tiempo de espera promedio            : " + (exitCount > 0L ? totalWait / exitCount : 0.0),
+				"Tiempo de espera maximo              : " + (exitCount > 0L ? maxWait : 0.0),
+				"Tiempo de espera minimo              : " + (exitCount > 0L ? minWait : 0.0));
 		}
 	}
 }

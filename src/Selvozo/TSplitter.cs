@@ -282,17 +282,9 @@ namespace Selvozo
 
 		public string Report()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(new string('-', 100));
-			// Centres the caption the same way as the other blocks' reports: 50 minus half its
-			// length, plus 1.
-			stringBuilder.AppendLine(new string(' ', Convert.ToInt32(50.0 - Math.Floor(Caption.Length / 2.0)) + 1) + Caption);
-			stringBuilder.AppendLine(new string('-', 100));
-			stringBuilder.AppendLine("Entradas totales                     : " + Entries());
-			stringBuilder.AppendLine("Salidas totales                      : " + Exits());
-			stringBuilder.AppendLine();
-			stringBuilder.AppendLine();
-			return stringBuilder.ToString();
+			return Text.TextUtil.Report(Caption,
+				"Entradas totales                     : " + Entries(),
+				"Salidas totales                      : " + Exits());
 		}
 
 		protected override void Dispose(bool disposing)

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
-using System.Text;
 using Keys;
 using Lifecycle;
 using Passes;
@@ -409,17 +408,11 @@ namespace Selvozo
 
 		public string Report()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(new string('-', 100));
-			stringBuilder.AppendLine(new string(' ', Convert.ToInt32(50.0 - Math.Floor(Caption.Length / 2.0)) + 1) + Caption);
-			stringBuilder.AppendLine(new string('-', 100));
-			stringBuilder.AppendLine("Entradas totales                     : " + Entries());
-			stringBuilder.AppendLine("Salidas totales                      : " + Exits());
-			stringBuilder.AppendLine("Transactions almacenadas             : " + CountStored());
-			stringBuilder.AppendLine("Transactions seleccionadas           : " + CountSelected());
-			stringBuilder.AppendLine();
-			stringBuilder.AppendLine();
-			return stringBuilder.ToString();
+			return Text.TextUtil.Report(Caption,
+				"Entradas totales                     : " + Entries(),
+				"Salidas totales                      : " + Exits(),
+				"Transactions almacenadas             : " + CountStored(),
+				"Transactions seleccionadas           : " + CountSelected());
 		}
 
 		protected override void Dispose(bool disposing)
