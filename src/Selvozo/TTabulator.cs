@@ -92,25 +92,44 @@ namespace Selvozo
 			}
 		}
 
+		/// <summary>
+		/// Counts the value into bin i for LowerBound + (i-1)*Interval &lt;= Value &lt; LowerBound +
+		/// i*Interval; values below LowerBound go to bin 0, values at or past the last bound to the
+		/// last bin.
+		/// </summary>
 		public void Tabulate(double Value)
 		{
+			int index = 0;
+			if (Value >= lowerBound)
+			{
+				index = (int)Math.Min(Math.Floor((Value - lowerBound) / interval) + 1.0, hits.Length - 1);
+			}
+			hits[index]++;
+			lastValue = Value;
+			count++;
+			sumValue += Value;
+			sumOfSquares += Value * Value;
+			minValue = Math.Min(minValue, Value);
+			maxValue = Math.Max(maxValue, Value);
 		}
 
 		public long Count()
 		{
-			return 0L;
+			return count;
 		}
 
 		public void Reset()
 		{
+			ClearHits();
 		}
 
-		/// <summary>
-		/// Returns the sum itself, not divided by the count.
-		/// </summary>
 		public double Average()
 		{
-			return sumValue;
+			if (count > 0L)
+			{
+				return sumValue / count;
+			}
+			return 0.0;
 		}
 
 		public double Deviation()
