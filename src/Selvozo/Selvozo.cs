@@ -22,8 +22,8 @@ namespace Selvozo
     internal long ExitCount;
     internal long TerminatedCount;
     /// <summary>
-    /// Recording starts off and the block starts paused, so a new terminator neither records nor
-    /// runs until it is started.
+    /// Recording starts off and the block starts paused; these flags are not read, and a terminator
+    /// counts from the first run of its model.
     /// </summary>
     internal bool IsRecording = false;
     internal bool IsBlocked = false;

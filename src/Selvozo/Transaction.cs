@@ -56,7 +56,7 @@ namespace Selvozo
         }
 
         /// <summary>
-        /// 1, or for a batch itself and every transaction that it carries.
+        /// 1, or for a batch 1 for itself plus 1 for every transaction that it carries.
         /// </summary>
         public int Count
         {
