@@ -118,6 +118,22 @@ namespace Selvozo.Tests
         }
 
         [Fact]
+        public void ServerSetTimeAtItsDueTimeKeepsServiceEndingThen()
+        {
+            Container container = new Container();
+            TModel model = new TModel(container);
+            TServer server = new TServer(container);
+            Arrivals.Plan(container, model, server, new double[] { 0 }, new double[] { 5 });
+            TScheduler check = new TScheduler(container) { FirstTime = 2 };
+            check.OnPlanned += (sender, e) => server.SetTime(5);
+
+            model.Start();
+
+            Assert.Equal(5, model.Time);
+            Assert.Equal(1, server.ExitsServed());
+        }
+
+        [Fact]
         public void TransactionWithNoNextBlockIsTerminatedAndEventsPastDurationDoNotRun()
         {
             Container container = new Container();
