@@ -606,7 +606,7 @@ namespace Selvozo
 				}
 				model.NextRoute(ref cntr);
 			}
-			nextTransaction.ExtNumericFields[2].Value = model.Time + current.CurrentEvent.Time;
+			nextTransaction.ExtNumericFields[2].Value = model.Time - current.CurrentEvent.Time;
 			model.AddEvent(current, model.Time + currentServiceTime - current.ExtNumericFields[2].Value);
 			current = nextTransaction;
 		}
