@@ -24,15 +24,15 @@ namespace Scheduling
         /// <summary>
         /// Both arrays are sized to match SlotCount.
         /// </summary>
-        private Timing.TimingRecord[] overflow = new Timing.TimingRecord[32];
-        private Timing.TimingRecord[] slots = new Timing.TimingRecord[32];
+        private Timing.TimingRecord[] overflow = new Timing.TimingRecord[SlotCount];
+        private Timing.TimingRecord[] slots = new Timing.TimingRecord[SlotCount];
         private double rate = 0;
         internal Scheduler()
         {
         }
         internal void Start()
         {
-            slots = new Timing.TimingRecord[32];
+            slots = new Timing.TimingRecord[SlotCount];
             head.Next = tail;
             tail.Previous = head;
         }

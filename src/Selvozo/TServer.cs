@@ -686,8 +686,8 @@ namespace Selvozo
 			totalTime = 0.0;
 			// Max and min start at the extreme double values so the first stay replaces both. The
 			// getters read these same values as "no data" and return 0.
-			maxTime = -1.7976931348623157E+308;
-			minTime = 1.7976931348623157E+308;
+			maxTime = double.MinValue;
+			minTime = double.MaxValue;
 			totalSquaredTime = 0.0;
 			interruptedTime = 0.0;
 		}
@@ -736,7 +736,7 @@ namespace Selvozo
 
 		public double MaxTime()
 		{
-			if (maxTime == -1.7976931348623157E+308)
+			if (maxTime == double.MinValue)
 			{
 				return 0.0;
 			}
@@ -748,7 +748,7 @@ namespace Selvozo
 		/// </summary>
 		public double MaxTimeServed()
 		{
-			if (maxTime == -1.7976931348623157E+308)
+			if (maxTime == double.MinValue)
 			{
 				return 0.0;
 			}
@@ -757,7 +757,7 @@ namespace Selvozo
 
 		public double MinTime()
 		{
-			if (minTime == 1.7976931348623157E+308)
+			if (minTime == double.MaxValue)
 			{
 				return 0.0;
 			}
@@ -766,7 +766,7 @@ namespace Selvozo
 
 		public double MinTimeServed()
 		{
-			if (minTime == 1.7976931348623157E+308)
+			if (minTime == double.MaxValue)
 			{
 				return 0.0;
 			}
