@@ -206,16 +206,16 @@ namespace Selvozo
 		/// </summary>
 		public long Count()
 		{
-			long num = 0L;
+			long count = 0L;
 			if (current != null)
 			{
-				num += 1L + Convert.ToInt64(current.ExtNumericFields[0].Value);
+				count += 1L + Convert.ToInt64(current.ExtNumericFields[0].Value);
 			}
 			if (interruptedTransaction != null)
 			{
-				num += Convert.ToInt64(interruptedTransaction.ExtNumericFields[0].Value);
+				count += Convert.ToInt64(interruptedTransaction.ExtNumericFields[0].Value);
 			}
-			return num;
+			return count;
 		}
 
 		/// <summary>
@@ -549,13 +549,12 @@ namespace Selvozo
 			model.RemoveEvent(current);
 			model.AddEvent(current);
 			interruptedTransaction = preemptingTransaction;
-			Transaction preempting = preemptingTransaction;
 			// The old field 1 value is kept in a local before it is overwritten. The difference
 			// between the two is then added to field 2, which builds up the waited time.
-			long num = Convert.ToInt64(preempting.ExtNumericFields[1].Value);
-			preempting.ExtNumericFields[1].Value = model.Time;
+			long previousTime = Convert.ToInt64(preemptingTransaction.ExtNumericFields[1].Value);
+			preemptingTransaction.ExtNumericFields[1].Value = model.Time;
 			CheckInterruptible();
-			preemptingTransaction.ExtNumericFields[2].Value = preemptingTransaction.ExtNumericFields[2].Value + preemptingTransaction.ExtNumericFields[1].Value - num;
+			preemptingTransaction.ExtNumericFields[2].Value = preemptingTransaction.ExtNumericFields[2].Value + preemptingTransaction.ExtNumericFields[1].Value - previousTime;
 			if (interruptedTransaction.ExtNumericFields[1].Value > 0)
 			{
 				model.AddEvent(interruptedTransaction, model.Time + interruptedTransaction.ExtNumericFields[1].Value);
@@ -590,21 +589,21 @@ namespace Selvozo
 			model.RemoveEvent(current);
 			// The loop runs once per route, starting from the last index. NextRoute moves the
 			// counter on through a ref parameter.
-			int cntr = model.RouteCount() - 1;
-			int num = cntr;
-			for (int i = 0; i <= num; i++)
+			int route = model.RouteCount() - 1;
+			int lastRoute = route;
+			for (int i = 0; i <= lastRoute; i++)
 			{
 				// A routine that is not empty once turned to a string is used for routing;
 				// otherwise the default routing is used.
 				if (!string.IsNullOrEmpty(Convert.ToString(model.VBSRoutine)))
 				{
-					model.RouteByRoutine(cntr, current);
+					model.RouteByRoutine(route, current);
 				}
 				else
 				{
-					model.RouteByDefault(cntr, current);
+					model.RouteByDefault(route, current);
 				}
-				model.NextRoute(ref cntr);
+				model.NextRoute(ref route);
 			}
 			nextTransaction.ExtNumericFields[2].Value = model.Time - current.CurrentEvent.Time;
 			model.AddEvent(current, model.Time + currentServiceTime - current.ExtNumericFields[2].Value);
@@ -660,10 +659,9 @@ namespace Selvozo
 					currentServiceTime = serviceTime;
 				}
 				interruptedTransaction = preemptingTransaction;
-				Transaction preempting = preemptingTransaction;
-				long num = Convert.ToInt64(preempting.ExtNumericFields[1].Value);
-				preempting.ExtNumericFields[1].Value = model.Time;
-				preemptingTransaction.ExtNumericFields[2].Value = preemptingTransaction.ExtNumericFields[2].Value + preemptingTransaction.ExtNumericFields[1].Value - num;
+				long previousTime = Convert.ToInt64(preemptingTransaction.ExtNumericFields[1].Value);
+				preemptingTransaction.ExtNumericFields[1].Value = model.Time;
+				preemptingTransaction.ExtNumericFields[2].Value = preemptingTransaction.ExtNumericFields[2].Value + preemptingTransaction.ExtNumericFields[1].Value - previousTime;
 				if (interruptedTransaction.ExtNumericFields[1].Value >= 0 && isInterruptible)
 				{
 					model.AddEvent(interruptedTransaction, model.Time + currentServiceTime - interruptedTransaction.ExtNumericFields[2].Value);
@@ -821,16 +819,16 @@ namespace Selvozo
 
 		public long MaxCount()
 		{
-			long num = exitCount + servedExitCount;
+			long maxCount = exitCount + servedExitCount;
 			if (entryCount > 0L)
 			{
-				long num2 = Convert.ToInt64(model.MeanTime - AverageTime() - (exitCount + servedExitCount) + interruptedTime + (current == null ? 0.0 : current.ExtNumericFields[2].Value));
-				if (num2 > 0L)
+				long countOnService = Convert.ToInt64(model.MeanTime - AverageTime() - (exitCount + servedExitCount) + interruptedTime + (current == null ? 0.0 : current.ExtNumericFields[2].Value));
+				if (countOnService > 0L)
 				{
-					num = (exitCount + servedExitCount) + num2;
+					maxCount = (exitCount + servedExitCount) + countOnService;
 				}
 			}
-			return num;
+			return maxCount;
 		}
 
 		public string Report()

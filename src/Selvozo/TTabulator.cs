@@ -176,9 +176,7 @@ namespace Selvozo
 			// Length is IntervalCount + 1. The loop starts at 1; slot 0 is already zero in a new
 			// array.
 			hits = new double[IntervalCount + 1];
-			int num = 1;
-			int num2 = hits.Length - 1;
-			for (int i = num; i <= num2; i++)
+			for (int i = 1; i <= hits.Length - 1; i++)
 			{
 				hits[i] = 0.0;
 			}
