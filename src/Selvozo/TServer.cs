@@ -259,7 +259,7 @@ namespace Selvozo
 		/// </summary>
 		public bool isReadyToSend()
 		{
-			return model.Time < model.Duration | model.Duration < 0.0;
+			return model.Time < model.Duration || model.Duration < 0.0;
 		}
 
 		public void SetTime(double time)
@@ -339,8 +339,8 @@ namespace Selvozo
 			}
 			// Fields 2 and 1 are cleared before the transaction leaves, so the next block does
 			// not see its paused or waiting time.
-			current.ExtNumericFields[2].Value = 0L;
-			current.ExtNumericFields[1].Value = 0L;
+			current.ExtNumericFields[2].Value = 0.0;
+			current.ExtNumericFields[1].Value = 0.0;
 			Transaction transaction = current;
 			// The head moves to the next transaction before Remove, while the link can still
 			// be read.
@@ -428,9 +428,9 @@ namespace Selvozo
 					// With no routes, or a service time under LowThreshold, the event is set for
 					// the full service time. Otherwise it is set RoutingTime earlier, so the
 					// routing decision happens before service ends.
-					if (model.RouteCount() == 0 | currentServiceTime < model.LowThreshold)
+					if (model.RouteCount() == 0 || currentServiceTime < model.LowThreshold)
 					{
-						transaction.ExtNumericFields[2].Value = 0L;
+						transaction.ExtNumericFields[2].Value = 0.0;
 						model.AddEvent(transaction, model.Time + currentServiceTime);
 					}
 					else
@@ -442,7 +442,7 @@ namespace Selvozo
 							RemoveTransaction();
 							return;
 						}
-						transaction.ExtNumericFields[2].Value = 0L;
+						transaction.ExtNumericFields[2].Value = 0.0;
 						model.AddEvent(transaction, model.Time + currentServiceTime - model.RoutingTime);
 					}
 					current = transaction;
@@ -452,7 +452,7 @@ namespace Selvozo
 					// A waiting transaction gets an expected finish time in field 1 from the
 					// current service time, and field 2 is reset to 0.
 					transaction.ExtNumericFields[1].Value = model.Time + currentServiceTime;
-					transaction.ExtNumericFields[2].Value = 0L;
+					transaction.ExtNumericFields[2].Value = 0.0;
 				}
 			}
 		}
@@ -567,7 +567,7 @@ namespace Selvozo
 			// Adds back the served part in field 2 and subtracts field 1. Example: 10 + 4 - 2 =
 			// 12.
 			currentServiceTime = currentServiceTime + current.ExtNumericFields[2].Value - current.ExtNumericFields[1].Value;
-			current.ExtNumericFields[2].Value = 0L;
+			current.ExtNumericFields[2].Value = 0.0;
 			current.ExtNumericFields[1].Value = model.Time;
 			model.RemoveEvent(current);
 			model.AddEvent(current, model.Time + currentServiceTime);
