@@ -14,10 +14,10 @@ namespace Dispatching
     {
         internal RouteState Previous = null;
         internal RouteState Next = null;
-        internal int Depth = 0;
-        internal Transaction Source = null;
+        internal int Priority = 0;
+        internal Transaction First = null;
         /// <summary>
-        /// Target starts as a fresh instance while Source starts null, so only Source needs a null
+        /// Target starts as a fresh instance while First starts null, so only First needs a null
         /// check.
         /// </summary>
         internal Transaction Target = new Transaction();

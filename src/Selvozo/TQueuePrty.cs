@@ -185,30 +185,30 @@ namespace Selvozo
         internal override void AddTransaction(Transaction transaction)
         {
             Dispatching.RouteState node = FindOrAddNode(transaction.Priority);
-            if (node.Source == null)
+            if (node.First == null)
             {
-                node.Source = transaction;
+                node.First = transaction;
             }
             else
             {
-                node.Source.AddInSameSet(node.Source, transaction);
+                node.First.AddInSameSet(node.First, transaction);
             }
-            head = queueTail.Source;
+            head = queueTail.First;
         }
 
         internal override void RemoveTransaction(Transaction transaction)
         {
             Dispatching.RouteState node = FindOrAddNode(transaction.Priority);
-            if (node.Source == transaction)
+            if (node.First == transaction)
             {
-                node.Source = transaction.NextInSameSet;
+                node.First = transaction.NextInSameSet;
             }
             transaction.Remove();
-            if (node.Source == null)
+            if (node.First == null)
             {
                 ReleaseSubqueue(node);
             }
-            head = subqueueCount == 0 ? null : queueTail.Source;
+            head = subqueueCount == 0 ? null : queueTail.First;
         }
 
         internal override void RaiseEnter(Transaction transaction)
@@ -249,7 +249,7 @@ namespace Selvozo
             if (this.subqueueCount == 0)
             {
                 created = new Dispatching.RouteState();
-                created.Depth = priority;
+                created.Priority = priority;
                 this.queueHead = created;
                 this.queueTail = created;
                 this.subqueueCount++;
@@ -258,16 +258,16 @@ namespace Selvozo
             node = this.queueHead;
             for (int index = 0; index < this.subqueueCount; index++)
             {
-                if (priority == node.Depth)
+                if (priority == node.Priority)
                 {
                     return node;
                 }
                 // Every node already passed was lower, so the new node goes on the head side of
                 // this one.
-                if (priority < node.Depth)
+                if (priority < node.Priority)
                 {
                     created = new Dispatching.RouteState();
-                    created.Depth = priority;
+                    created.Priority = priority;
                     this.subqueueCount++;
                     // Inserting before the head makes the new node the head, and the old head is
                     // then reached through its Previous.
@@ -293,7 +293,7 @@ namespace Selvozo
             }
             // The priority is above every existing subqueue, so it is appended as the new tail.
             created = new Dispatching.RouteState();
-            created.Depth = priority;
+            created.Priority = priority;
             this.subqueueCount++;
             this.queueTail.Previous = created;
             created.Next = this.queueTail;
@@ -304,23 +304,23 @@ namespace Selvozo
         /// <summary>
         /// Unlinks an emptied subqueue; Next leads to the lower priorities, Previous to the higher.
         /// </summary>
-        internal void ReleaseSubqueue(Dispatching.RouteState a)
+        internal void ReleaseSubqueue(Dispatching.RouteState subqueue)
         {
-            if (a.Next != null)
+            if (subqueue.Next != null)
             {
-                a.Next.Previous = a.Previous;
+                subqueue.Next.Previous = subqueue.Previous;
             }
             else
             {
-                this.queueHead = a.Previous;
+                this.queueHead = subqueue.Previous;
             }
-            if (a.Previous != null)
+            if (subqueue.Previous != null)
             {
-                a.Previous.Next = a.Next;
+                subqueue.Previous.Next = subqueue.Next;
             }
             else
             {
-                this.queueTail = a.Next;
+                this.queueTail = subqueue.Next;
             }
             this.subqueueCount--;
         }
@@ -332,12 +332,12 @@ namespace Selvozo
 
         public int MinPriority()
         {
-            return this.subqueueCount == 0 ? 0 : this.queueHead.Depth;
+            return this.subqueueCount == 0 ? 0 : this.queueHead.Priority;
         }
 
         public int MaxPriority()
         {
-            return this.subqueueCount == 0 ? 0 : this.queueTail.Depth;
+            return this.subqueueCount == 0 ? 0 : this.queueTail.Priority;
         }
 
         internal override void Reset()
