@@ -10,7 +10,7 @@ namespace Selvozo
 {
 	/// <summary>
 	/// TStorage holds transactions by id and by key, with separate dictionaries for the selected
-	/// ones. Caption and Tag share one value, keyValue.
+	/// ones. Caption and Tag share one value, tag.
 	/// </summary>
 	public class TStorage : Component, IPassBlock, IBlock, IModelItem, IModelLifecycle
 	{
@@ -41,7 +41,7 @@ namespace Selvozo
 
 		internal Transaction exitingTransaction;
 
-		internal object keyValue;
+		internal object tag;
 
 		internal SearchModes searchMode;
 
@@ -138,11 +138,11 @@ namespace Selvozo
 		{
 			get
 			{
-				return Convert.ToString(keyValue);
+				return Convert.ToString(tag);
 			}
 			set
 			{
-				keyValue = value;
+				tag = value;
 			}
 		}
 
@@ -151,11 +151,11 @@ namespace Selvozo
 		{
 			get
 			{
-				return keyValue;
+				return tag;
 			}
 			set
 			{
-				keyValue = value;
+				tag = value;
 			}
 		}
 
