@@ -5,14 +5,14 @@ using System.Windows.Forms;
 namespace Holders
 {
     /// <summary>
-    /// Holds the transactions that a batch carries, chained from First to Second over the set
+    /// Holds the transactions that a batch carries, chained from First to Last over the set
     /// links; Get takes them in the order they were put.
     /// </summary>
     class TransactionHolder
     {
         internal int Size;
         internal Transaction First;
-        internal Transaction Second;
+        internal Transaction Last;
         internal void Put(Transaction transaction)
         {
             if (First == null)
@@ -21,9 +21,9 @@ namespace Holders
             }
             else
             {
-                Second.AddInSameSet(Second, transaction);
+                Last.AddInSameSet(Last, transaction);
             }
-            Second = transaction;
+            Last = transaction;
             Size++;
         }
         internal Transaction Get()
@@ -36,7 +36,7 @@ namespace Holders
                 Size--;
                 if (First == null)
                 {
-                    Second = null;
+                    Last = null;
                 }
             }
             return transaction;

@@ -54,7 +54,7 @@ namespace Scheduling
             record.DueTime = time;
             record.Target = target;
             record.Transaction = transaction;
-            transaction.owner = record;
+            transaction.currentEvent = record;
             // A record goes behind every record due at the same time or earlier.
             Timing.TimingRecord before = tail.Previous;
             while (before != head && before.CompareWith(time) > 0)

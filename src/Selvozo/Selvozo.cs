@@ -254,9 +254,9 @@ namespace Selvozo
     {
       EntryCount++;
       OnEnter?.Invoke(transaction, EventArgs.Empty);
-      if (transaction.distribution != null)
+      if (transaction.batch != null)
       {
-        for (Transaction carried = transaction.distribution.Get(); carried != null; carried = transaction.distribution.Get())
+        for (Transaction carried = transaction.batch.Get(); carried != null; carried = transaction.batch.Get())
         {
           Deliver(carried);
         }

@@ -310,10 +310,10 @@ namespace Selvozo
 			selectedCount = 0L;
 			if (Batched && selected.Count > 0)
 			{
-				selected[0].distribution = new Holders.TransactionHolder();
+				selected[0].batch = new Holders.TransactionHolder();
 				for (int i = 1; i < selected.Count; i++)
 				{
-					selected[0].distribution.Put(selected[i]);
+					selected[0].batch.Put(selected[i]);
 				}
 				ReleaseStored(selected[0]);
 				return;

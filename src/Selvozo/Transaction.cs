@@ -10,14 +10,14 @@ namespace Selvozo
     {
         private int priority;
         internal IBlock targetBlock;
-        internal Timing.TimingRecord owner;
+        internal Timing.TimingRecord currentEvent;
         internal Transaction previous;
         internal Transaction next;
         internal double startValue;
         internal double endValue;
         internal long createdTime;
         internal long executedTime;
-        internal Holders.TransactionHolder distribution;
+        internal Holders.TransactionHolder batch;
         internal long id;
         internal long copyId;
         public bool isInterruptive;
@@ -62,7 +62,7 @@ namespace Selvozo
         {
             get
             {
-                return distribution == null ? 1 : 1 + distribution.Size;
+                return batch == null ? 1 : 1 + batch.Size;
             }
         }
 
@@ -101,7 +101,7 @@ namespace Selvozo
         {
             get
             {
-                return owner;
+                return currentEvent;
             }
         }
 
@@ -169,7 +169,7 @@ namespace Selvozo
 
         internal void Dispose()
         {
-            Scheduling.Scheduler.Cancel(owner);
+            Scheduling.Scheduler.Cancel(currentEvent);
             Remove();
         }
 
